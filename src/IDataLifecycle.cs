@@ -1,0 +1,10 @@
+namespace Meldator.Interaction
+{
+    /// <summary>
+    /// Data whose values can be cleared.
+    /// </summary>
+    public interface IDataLifecycle
+    {
+        void Clear();
+    }
+}

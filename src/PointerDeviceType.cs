@@ -1,0 +1,11 @@
+namespace Meldator.Interaction
+{
+    /// <summary>
+    /// The kind of device that drives a pointer.
+    /// </summary>
+    public enum PointerDeviceType
+    {
+        XRController,
+        Mouse,
+    }
+}
