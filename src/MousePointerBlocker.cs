@@ -20,8 +20,7 @@ namespace Meldator.Interaction
 
         public bool IsPointerActive(PointerData pointerData, PointerInteractionType interactionType)
         {
-            // Both conditions must hold, so a visible but confined cursor still blocks.
-            return Cursor.visible && Cursor.lockState == CursorLockMode.None;
+            return Cursor.visible && Cursor.lockState != CursorLockMode.Locked;
         }
     }
 }
