@@ -1,50 +1,22 @@
-// Plays Unity's part for the pointer scripts: builds a scene in code, adds PointerSystem, sends
-// Awake, then runs one frame per line of standard input (see README.md for the line format).
+// Plays Unity's part for the pointer scripts: builds the scene in code (HostScene), which adds
+// PointerSystem and sends Awake, then runs one frame per line of standard input (see README.md
+// for the line format).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Meldator.Interaction;
+using Meldator.Interaction.Example;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.XR;
 
-const int InteractableLayer = 8;
-
-var cameraObject = new GameObject("Main Camera");
-cameraObject.transform.position = new Vector3(0f, 1f, 0f);
-var camera = cameraObject.AddComponent<Camera>();
-
-var systemObject = new GameObject("Pointer System");
-var system = systemObject.AddComponent<PointerSystem>();
-var panel = new GameObject("Panel");
-var interactables = new[]
-{
-    AddSelectable("Cube", new Vector3(0f, 1f, 3f), null),
-    AddSelectable("Lamp", new Vector3(2f, 1f, 6f), null),
-    AddSelectable("Door", new Vector3(-1.5f, 1f, 3f), "Handle"),
-};
-foreach (var interactable in interactables)
-{
-    var name = interactable.gameObject.name;
-    interactable.HoverEntered += args => Report(args.pointer, "hover enter " + name);
-    interactable.HoverExited  += args => Report(args.pointer, "hover exit " + name);
-    interactable.Clicked      += args => Report(args.pointer, "click " + name);
-}
-
-var collection = new GameObject("Pointers").AddComponent<PointerCollectionData>();
-collection.leftController  = AddPointer("left", new Vector3(-0.3f, 1f, 0f), Quaternion.LookRotation(new Vector3(0f, -1f, 0.2f)), true);
-collection.rightController = AddPointer("right", new Vector3(0.3f, 1f, 0f), Quaternion.identity, false);
-collection.editorOnlyMouse = AddPointer("mouse", Vector3.zero, Quaternion.identity, false);
-var pointers = new[] { collection.leftController.pointerData, collection.rightController.pointerData, collection.editorOnlyMouse.pointerData };
+using var scene = new HostScene();
+var collection = scene.collection;
+var pointers = new[] { scene.Left, scene.Right, scene.Mouse };
 var visuals  = new[] { collection.leftController.pointerVisualData, collection.rightController.pointerVisualData, collection.editorOnlyMouse.pointerVisualData };
-
-system.pointerCollection = collection;
-system.mouseCamera = camera;
-systemObject.SendMessage("Awake");
-
-var rightHand = InputDevices.GetDeviceAtXRNode(XRNode.RightHand);
-var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+var panel = scene.Create("Panel", Vector3.zero);
+var eventSystem = scene.Create("EventSystem", Vector3.zero).AddComponent<EventSystem>();
 var eventData = pointers.Select(pointer => new MeldatorInteractionPointerEventData(eventSystem)).ToArray();
 var uiPointer = "none";
 var lineNumber = 0;
@@ -68,13 +40,15 @@ while ((line = Console.ReadLine()) != null)
     }
 
     Console.WriteLine($"line {lineNumber}: {line}");
-    systemObject.SendMessage("FixedUpdate");
-    systemObject.SendMessage("Update");
-    for (var index = 0; index < pointers.Length; index++)
+    scene.Frame(() =>
     {
-        UIPass(pointers[index], eventData[index]);
-    }
-    systemObject.SendMessage("LateUpdate");
+        for (var index = 0; index < pointers.Length; index++)
+        {
+            UIPass(pointers[index], eventData[index]);
+        }
+    });
+    scene.events.ForEach(raised => Console.WriteLine("  " + raised));
+    scene.events.Clear();
     for (var index = 0; index < pointers.Length; index++)
     {
         PrintPointer(pointers[index], visuals[index]);
@@ -107,12 +81,12 @@ void Apply(string frame)
                 settings.Add(() => { Cursor.visible = visible; Cursor.lockState = lockMode; });
                 break;
             case "aim":
-                var rotation = Quaternion.LookRotation(new Vector3(Number(numbers[0]), Number(numbers[1]), Number(numbers[2])));
-                settings.Add(() => collection.rightController.pointerData.transform.rotation = rotation);
+                var direction = new Vector3(Number(numbers[0]), Number(numbers[1]), Number(numbers[2]));
+                settings.Add(() => HostScene.Aim(scene.Right, direction));
                 break;
             case "trigger":
                 var trigger = Number(pair[1]);
-                settings.Add(() => rightHand.SetFeatureValue(CommonUsages.trigger, trigger));
+                settings.Add(() => HostScene.RightHand.SetFeatureValue(CommonUsages.trigger, trigger));
                 break;
             case "ui":
                 var target = pair[1];
@@ -144,47 +118,6 @@ void UIPass(PointerData pointer, MeldatorInteractionPointerEventData data)
     pointer.CopyFrom(data);
 }
 
-Selectable3D AddSelectable(string name, Vector3 position, string childColliderName)
-{
-    var root = new GameObject(name) { layer = InteractableLayer };
-    root.transform.position = position;
-    var colliderObject = root;
-    if (childColliderName != null)
-    {
-        colliderObject = new GameObject(childColliderName) { layer = InteractableLayer };
-        colliderObject.transform.position = position;
-        colliderObject.transform.SetParent(root.transform);
-    }
-    colliderObject.AddComponent<SphereCollider>();
-    return root.AddComponent<Selectable3D>();
-}
-
-PointerComponentsInfo AddPointer(string name, Vector3 position, Quaternion rotation, bool displayLineIfNoHit)
-{
-    var pointerObject = new GameObject(name);
-    pointerObject.transform.SetPositionAndRotation(position, rotation);
-    var pointer = pointerObject.AddComponent<PointerData>();
-    pointer.pointerOrigin = pointerObject.transform;
-    pointer.layerMask = 1 | (1 << InteractableLayer);
-    pointer.interactablesLayerMask = 1 << InteractableLayer;
-    var visual = pointerObject.AddComponent<PointerVisualData>();
-    visual.pointerData = pointer;
-    visual.lineRenderer = pointerObject.AddComponent<LineRenderer>();
-    visual.reticuleContainer = new GameObject("Reticule");
-    visual.reticuleContainer.transform.SetParent(pointerObject.transform);
-    visual.displayLineIfNoHit = displayLineIfNoHit;
-    visual.scaleReticuleWithDistance = true;
-    return new PointerComponentsInfo { pointerData = pointer, pointerVisualData = visual };
-}
-
-string Hand(PointerData pointer) =>
-    system.PointerResolver.TryGetPointerInfo(pointer.pointerId, out var info) ? info.handedness + " hand" : "no hand";
-
-void Report(PointerData pointer, string what)
-{
-    Console.WriteLine($"  {pointer.gameObject.name} ({Hand(pointer)}): {what}");
-}
-
 void PrintPointer(PointerData pointer, PointerVisualData visual)
 {
     var reticule = visual.reticuleContainer;
@@ -192,5 +125,5 @@ void PrintPointer(PointerData pointer, PointerVisualData visual)
     text += pointer.MeaningfullyChangedThisFrame ? "changed" : "unchanged";
     text += visual.lineRenderer.enabled ? $", line ends {visual.lineRenderer.GetPosition(1)}" : ", line hidden";
     text += reticule.activeSelf ? $", reticule at {reticule.transform.position} scale {reticule.transform.localScale.x:F2}" : ", reticule hidden";
-    Console.WriteLine($"  {pointer.gameObject.name} ({Hand(pointer)}): {text}");
+    Console.WriteLine($"  {scene.Describe(pointer)}: {text}");
 }

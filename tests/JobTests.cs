@@ -1,7 +1,10 @@
-using Meldator.Interaction;
+using Meldator.Interaction.Example;
 using UnityEngine;
 using UnityEngine.XR;
 using Xunit;
+
+// The stand-in's scene, input and cursor are static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Meldator.Interaction.Tests
 {
@@ -13,38 +16,42 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void PointingRaisesHoverEnterAndExitOncePerChange()
         {
-            using var scene = new TestScene();
-            TestScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
+            using var scene = new HostScene();
+            HostScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
             scene.Frame();
             scene.Frame();
             Assert.Same(scene.cube, scene.Right.currentState.targetInteractable);
-            TestScene.Aim(scene.Right, new Vector3(-1.8f, 0f, 3f));
+            HostScene.Aim(scene.Right, new Vector3(-1.8f, 0f, 3f));
             scene.Frame();
-            TestScene.Aim(scene.Right, new Vector3(0f, 1f, 0f));
+            HostScene.Aim(scene.Right, new Vector3(0f, 1f, 0f));
             scene.Frame();
             scene.Frame();
-            Assert.Equal(new[] { "right enter Cube", "right exit Cube", "right enter Door", "right exit Door" }, scene.events);
+            Assert.Equal(new[]
+            {
+                "right (Right hand): hover enter Cube", "right (Right hand): hover exit Cube",
+                "right (Right hand): hover enter Door", "right (Right hand): hover exit Door",
+            }, scene.events);
         }
 
         [Fact]
         public void ClickOnlyOnTheTriggersDownEdge()
         {
-            using var scene = new TestScene();
-            TestScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
+            using var scene = new HostScene();
+            HostScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
             scene.Frame();
-            TestScene.RightHand.SetFeatureValue(CommonUsages.trigger, 0.9f);
+            HostScene.RightHand.SetFeatureValue(CommonUsages.trigger, 0.9f);
             scene.Frame();
             scene.Frame();
-            Assert.Equal(new[] { "right enter Cube", "right click Cube" }, scene.events);
+            Assert.Equal(new[] { "right (Right hand): hover enter Cube", "right (Right hand): click Cube" }, scene.events);
         }
 
         [Fact]
         public void ControllerValuesArePolledIntoTheInputEachPhysicsStep()
         {
-            using var scene = new TestScene();
-            TestScene.RightHand.SetFeatureValue(CommonUsages.trigger, 0.9f);
-            TestScene.RightHand.SetFeatureValue(CommonUsages.primaryButton, true);
-            TestScene.RightHand.SetFeatureValue(CommonUsages.primary2DAxis, new Vector2(0.5f, -0.25f));
+            using var scene = new HostScene();
+            HostScene.RightHand.SetFeatureValue(CommonUsages.trigger, 0.9f);
+            HostScene.RightHand.SetFeatureValue(CommonUsages.primaryButton, true);
+            HostScene.RightHand.SetFeatureValue(CommonUsages.primary2DAxis, new Vector2(0.5f, -0.25f));
             scene.Frame();
             var input = scene.Right.currentState.input;
             Assert.True(input.trigger.down && input.uiSubmit.down && input.didMeaningfullyChangeThisFrame);
@@ -62,11 +69,11 @@ namespace Meldator.Interaction.Tests
         [InlineData(true, CursorLockMode.Locked, false)]
         public void MouseDrivesAPointerThatAHiddenOrLockedCursorBlocks(bool visible, CursorLockMode lockMode, bool active)
         {
-            using var scene = new TestScene();
+            using var scene = new HostScene();
             Input.mousePosition = new Vector3(320f, 240f, 0f);
             scene.Frame();
             scene.Frame();
-            Assert.Equal(new[] { "mouse enter Cube" }, scene.events);
+            Assert.Equal(new[] { "mouse (no hand): hover enter Cube" }, scene.events);
             Cursor.visible = visible;
             Cursor.lockState = lockMode;
             scene.Frame();
@@ -78,9 +85,8 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void VisualsEndAtTheHitOrAShortNoHitLine()
         {
-            using var scene = new TestScene();
-            scene.collection.leftController.pointerVisualData.displayLineIfNoHit = true;
-            TestScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
+            using var scene = new HostScene();
+            HostScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
             scene.Frame();
             var right = scene.collection.rightController.pointerVisualData;
             var left = scene.collection.leftController.pointerVisualData;
@@ -93,7 +99,7 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void ResolverTellsTheHandOfEachControllerPointer()
         {
-            using var scene = new TestScene();
+            using var scene = new HostScene();
             Assert.True(scene.system.PointerResolver.TryGetPointerInfo(scene.Left.pointerId, out var left));
             Assert.True(scene.system.PointerResolver.TryGetPointerInfo(scene.Right.pointerId, out var right));
             Assert.Equal((Handedness.Left, Handedness.Right), (left.handedness, right.handedness));
@@ -103,8 +109,8 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void UITakesThePointerFromA3DTarget()
         {
-            using var scene = new TestScene();
-            TestScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
+            using var scene = new HostScene();
+            HostScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
             scene.Frame();
             scene.Right.OnFrameFinished();
             Assert.False(scene.Right.MeaningfullyChangedThisFrame);
@@ -117,7 +123,7 @@ namespace Meldator.Interaction.Tests
             scene.Right.CopyFrom(eventData);
             scene.Frame();
             Assert.Null(scene.Right.currentState.targetInteractable);
-            Assert.Equal(new[] { "right enter Cube", "right exit Cube" }, scene.events);
+            Assert.Equal(new[] { "right (Right hand): hover enter Cube", "right (Right hand): hover exit Cube" }, scene.events);
             Assert.Equal("(0.30, 1.00, 1.50)", scene.collection.rightController.pointerVisualData.lineRenderer.GetPosition(1).ToString());
         }
     }

@@ -1,4 +1,4 @@
-using Meldator.Interaction;
+using Meldator.Interaction.Example;
 using UnityEngine;
 using Xunit;
 
@@ -21,11 +21,11 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void ProcessorTakesTheNearestHitOnAnInteractableLayer()
         {
-            using var scene = new TestScene();
+            using var scene = new HostScene();
             var processor = new ClosestToPointerRaycastResultProcessor().Start();
             var wall = scene.Create("Wall", Vector3.zero).AddComponent<SphereCollider>();
             var plainObject = scene.Create("Plain", Vector3.zero);
-            plainObject.layer = TestScene.InteractableLayer;
+            plainObject.layer = HostScene.InteractableLayer;
             var plain = plainObject.AddComponent<SphereCollider>();
 
             SetHits(scene.Right, (scene.cubeCollider, 2.5f), (scene.doorCollider, 1.5f), (plain, 3f), (wall, 1f));
@@ -57,7 +57,7 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void SphereShapeHitsWhatTheRayPassesBy()
         {
-            using var scene = new TestScene();
+            using var scene = new HostScene();
             scene.Right.transform.SetPositionAndRotation(new Vector3(1.1f, 1f, 0f), Quaternion.identity);
             scene.Frame();
             Assert.Null(scene.Right.currentState.targetInteractable);
@@ -69,16 +69,15 @@ namespace Meldator.Interaction.Tests
         [Fact]
         public void ReticuleGrowsWithSquaredDistanceBeyondItsLimitAndNoHitHidesTheLine()
         {
-            using var scene = new TestScene();
+            using var scene = new HostScene();
             var visual = scene.collection.rightController.pointerVisualData;
-            visual.scaleReticuleWithDistance = true;
-            TestScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
+            HostScene.Aim(scene.Right, new Vector3(0f, 0f, 1f));
             scene.Frame();
             Assert.Equal(1f, visual.reticuleContainer.transform.localScale.x);
             visual.scaleBeyondDistance = 2f;
             scene.Frame();
             Assert.Equal(1f + 2.6f * 2.6f * 0.001f, visual.reticuleContainer.transform.localScale.x, 4);
-            TestScene.Aim(scene.Right, new Vector3(0f, -1f, 0f));
+            HostScene.Aim(scene.Right, new Vector3(0f, -1f, 0f));
             scene.Frame();
             Assert.False(visual.lineRenderer.enabled || visual.reticuleContainer.activeSelf);
         }
