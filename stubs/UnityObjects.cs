@@ -83,8 +83,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform  transform  => gameObject.transform;
 
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
         internal virtual void OnAdded()
         {
         }
@@ -92,7 +90,6 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
