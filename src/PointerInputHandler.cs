@@ -24,13 +24,13 @@ namespace Meldator.Interaction
 
         public void FixedTick()
         {
-            foreach (var x in inputDataSources)
+            foreach (var inputAndDataSource in inputDataSources)
             {
                 // Only trigger and submit edges count as meaningful; joystick and scroll are
                 // copied without flagging a change.
                 var changedThisFrame = false;
-                var info = x.inputInfo;
-                var source = x.dataSource;
+                var info = inputAndDataSource.inputInfo;
+                var source = inputAndDataSource.dataSource;
                 changedThisFrame |= info.trigger.UpdateState(source.Trigger);
                 info.joystick = source.Joystick;
                 changedThisFrame |= info.uiSubmit.UpdateState(source.UISubmit);

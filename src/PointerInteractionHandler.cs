@@ -97,11 +97,11 @@ namespace Meldator.Interaction
             // Targets are ignored while the UI has the pointer, so UI wins over 3D objects.
             if (!blocked 
                 && !pointer.IsPointingAtUI 
-                && resultProcessor.TryGetBestInteractable(pointer, out var bestState, out var bestHit))
+                && resultProcessor.TryGetBestInteractable(pointer, out var bestInteractable, out var bestHit))
                 {
                     // Compared with the previous frame's target, so enter and exit fire once per
                     // change.
-                    var didChange = bestState != lastState.targetInteractable;
+                    var didChange = bestInteractable != lastState.targetInteractable;
                     if (didChange && lastState.targetInteractable != null)
                     {
                         lastState.targetInteractable.TriggerHoverExit(new HoverExitEventArgs(lastState.targetInteractable, pointer));
@@ -109,11 +109,11 @@ namespace Meldator.Interaction
                     
                     // Must come before the hover-enter call, which reads the new target from
                     // currentState.
-                    state.FillInHit(bestHit, bestState);
+                    state.FillInHit(bestHit, bestInteractable);
                     
                     if (didChange)
                     {
-                        bestState.TriggerHoverEnter(new HoverEnterEventArgs(pointer.currentState.targetInteractable, pointer, bestHit));
+                        bestInteractable.TriggerHoverEnter(new HoverEnterEventArgs(pointer.currentState.targetInteractable, pointer, bestHit));
                     }
                 }
                 else
