@@ -35,8 +35,7 @@ namespace Meldator.Interaction
                 {
                     // Measured from pointerOrigin's current position, not the stored ray origin.
                     var distance = (origin - hit.point).sqrMagnitude;
-                    var isNearest = nearest > distance;
-                    if (isNearest)
+                    if (nearest > distance)
                     {
                         nearestIndex = index;
                         nearest = distance;
