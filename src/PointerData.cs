@@ -44,9 +44,9 @@ namespace Meldator.Interaction
         [NonSerialized, ShowInInspector]
         public int                      pointerId;
 
-        [InspectorToolkit.ShowInInspector]
+        [ShowInInspector]
         public PointerStateInfo         lastState;
-        [InspectorToolkit.ShowInInspector]
+        [ShowInInspector]
         public PointerStateInfo         currentState;
         public PointerUIInfo            uiInfo;
 

@@ -29,7 +29,7 @@ namespace Meldator.Interaction
         [NonSerialized, ShowInInspector]
         public int          raycastHitCount;
 
-        [System.NonSerialized]
+        [NonSerialized]
         public RaycastHit[] raycastHits;
 
         public PointerInputInfo input;
