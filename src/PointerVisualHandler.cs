@@ -46,7 +46,7 @@ namespace Meldator.Interaction
                                  UpdatePositionWithPointerChanges(pointerData, uiInfo.worldPosition),
                                  uiInfo.worldNormal);
                 }
-                else if (visual.pointerData.currentState.isHittingTarget)
+                else if (pointerData.currentState.isHittingTarget)
                 {
                     var state = pointerData.currentState;
                     UpdateVisual(visual, 
