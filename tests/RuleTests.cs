@@ -5,7 +5,7 @@ using Xunit;
 namespace Meldator.Interaction.Tests
 {
     /// <summary>
-    /// The rules that the jobs rest on.
+    /// The rules that pointing, input, visuals and the change check rest on.
     /// </summary>
     public class RuleTests
     {

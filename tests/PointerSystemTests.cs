@@ -9,9 +9,10 @@ using Xunit;
 namespace Meldator.Interaction.Tests
 {
     /// <summary>
-    /// One test a job, through PointerSystem as Awake wires it.
+    /// Pointing, clicking, input, the mouse, visuals, handedness and the UI hand-off, each through
+    /// PointerSystem as Awake wires it.
     /// </summary>
-    public class JobTests
+    public class PointerSystemTests
     {
         [Fact]
         public void PointingRaisesHoverEnterAndExitOncePerChange()
